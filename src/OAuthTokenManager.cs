@@ -220,9 +220,6 @@ namespace ZENNOMEX.ICentral.ApiConsumer.Client
                 Logger.Trace("Reading access token response.");
 
                 var token = JsonConvert.DeserializeObject<TokenInfo>(await response.Content.ReadAsStringAsync());
-                // Throws NullReferenceException for an empty body that deserializes to null. The
-                // catch below swallows it, so the later null check never sees that case.
-                token.RequestedOn = DateTime.Now;
 
                 // A success response without an access token leaves the old token in place.
                 if (string.IsNullOrWhiteSpace(token?.Token))
@@ -230,6 +227,8 @@ namespace ZENNOMEX.ICentral.ApiConsumer.Client
                     Logger.Error("Could not read access token");
                     return;
                 }
+
+                token.RequestedOn = DateTime.Now;
 
                 Logger.Trace("Access token acquired");
 
