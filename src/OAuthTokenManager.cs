@@ -131,7 +131,7 @@ namespace ZENNOMEX.ICentral.ApiConsumer.Client
         /// </remarks>
         public async Task GetToken()
         {
-            var contentList = FillFetchTokenContent();
+            using var contentList = FillFetchTokenContent();
 
             Logger.Trace("Preparing to fetch access token");
 
@@ -157,7 +157,7 @@ namespace ZENNOMEX.ICentral.ApiConsumer.Client
                 return;
             }
 
-            var contentList = FillRefreshTokenContent();
+            using var contentList = FillRefreshTokenContent();
 
             Logger.Trace("Preparing to refresh access token");
 
@@ -207,7 +207,7 @@ namespace ZENNOMEX.ICentral.ApiConsumer.Client
 
                 Logger.Trace("Token client uri is " + audience);
 
-                var response = await client.PostAsync(audience, content);
+                using var response = await client.PostAsync(audience, content);
 
                 // On failure the previous token is kept, and nothing is thrown or returned to
                 // signal it.
