@@ -131,11 +131,11 @@ namespace ZENNOMEX.ICentral.ApiConsumer.Client
         /// </remarks>
         public async Task GetToken()
         {
-            using var contentList = FillFetchTokenContent();
+            using var content = FillFetchTokenContent();
 
             Logger.Trace("Preparing to fetch access token");
 
-            await GetToken(contentList);
+            await GetToken(content);
         }
 
         /// <summary>
@@ -157,11 +157,11 @@ namespace ZENNOMEX.ICentral.ApiConsumer.Client
                 return;
             }
 
-            using var contentList = FillRefreshTokenContent();
+            using var content = FillRefreshTokenContent();
 
             Logger.Trace("Preparing to refresh access token");
 
-            await GetToken(contentList);
+            await GetToken(content);
         }
 
         /// <summary>
@@ -179,11 +179,11 @@ namespace ZENNOMEX.ICentral.ApiConsumer.Client
         /// <returns>An URI for token</returns>
         protected virtual Uri GetTokenURI()
         {
-            var tokenSuffix = addressProvider as ITokenUriProvider;
+            var tokenUriProvider = addressProvider as ITokenUriProvider;
 
             // Providers that do not declare a suffix get "/identity/connect/token". It is resolved
             // relative to the provider's base address.
-            return tokenSuffix != null ? new Uri(tokenSuffix.TokenSuffix, UriKind.Relative) : new Uri("/identity/connect/token", UriKind.Relative);
+            return tokenUriProvider != null ? new Uri(tokenUriProvider.TokenSuffix, UriKind.Relative) : new Uri("/identity/connect/token", UriKind.Relative);
         }
 
         /// <summary>
@@ -203,11 +203,11 @@ namespace ZENNOMEX.ICentral.ApiConsumer.Client
 
                 Logger.Trace("Getting token client uri");
 
-                var audience = GetTokenURI();
+                var tokenUri = GetTokenURI();
 
-                Logger.Trace("Token client uri is " + audience);
+                Logger.Trace("Token client uri is " + tokenUri);
 
-                using var response = await client.PostAsync(audience, content);
+                using var response = await client.PostAsync(tokenUri, content);
 
                 // On failure the previous token is kept, and nothing is thrown or returned to
                 // signal it.
